@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ParticleController : MonoBehaviour
+{
+
+    void FinishAnim()
+    {
+        // Destroys the whole object, not only this component.
+        Destroy(this.gameObject);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Localization;
+
+/// <summary>
+/// Asset holding one LocalizedString.
+/// </summary>
+[CreateAssetMenu]
+public class TestLocalizedSO : ScriptableObject
+{
+    public LocalizedString testString;
+}
