@@ -455,9 +455,7 @@ public class AbilityController : MonoBehaviour
     private void LeavesHurricane()
     {
         GameObject hurricane = Instantiate(hurricanePrefab, hurricanePoint.position, hurricanePoint.rotation);
-        // Initialize is called on the component taken from hurricanePrefab, not from the spawned
-        // hurricane instance.
-        LeafHurricane hurricaneScript = hurricanePrefab.GetComponent<LeafHurricane>();
+        LeafHurricane hurricaneScript = hurricane.GetComponent<LeafHurricane>();
         hurricaneScript.Initialize();
     }
 

@@ -28,10 +28,6 @@ public class BossAttacks : MonoBehaviour
     private Vector2 originalPosition;
 
 
-    /// <summary>
-    /// Two circles are tested, each able to hit once; the second one always uses
-    /// enragedAttackDamage, even in the normal attack.
-    /// </summary>
     public void Attack()
     {
         // Calcula a posição final com base na direção do sprite
@@ -56,7 +52,7 @@ public class BossAttacks : MonoBehaviour
 
         if (hit2 != null)
         {
-            hit2.GetComponent<PlayerStatus>().TakeDamage(enragedAttackDamage, transform.position);
+            hit2.GetComponent<PlayerStatus>().TakeDamage(attackDamage, transform.position);
         }
     }
 

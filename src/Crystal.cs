@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class Crystal : MonoBehaviour
 {
+    public CrystalType crystalType; // Cor contada pelo PlayerCrystalController
+
     void Start()
     {
         // Só registra se for drop dinâmico

@@ -194,12 +194,12 @@ public class NPCDialogueManager : MonoBehaviour
             typingCoroutine = StartCoroutine(TypeSentence(npcDialogueText, finalSentence));
         }
 
-        // One frame wait; if that was the last line, the boxes are hidden right after typing
-        // starts.
-        yield return null;
-
+        // If that was the last line, the boxes are hidden only once it is typed out.
         if (IsDialogueFinished())
+        {
+            yield return typingCoroutine;
             EndDialogue();
+        }
     }
 
     private System.Collections.IEnumerator TypeSentence(TextMeshProUGUI textComponent, string sentence)
