@@ -211,8 +211,8 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (c is AudioSource audio && audio.enabled) audio.Tick(Time.deltaTime);
-                    if (c is Video.VideoPlayer video && video.enabled) video.Tick(Time.deltaTime);
+                    if (c is AudioSource audio && audio.enabled) audio.Tick(FrameTime);
+                    if (c is Video.VideoPlayer video && video.enabled) video.Tick(FrameTime);
                 }
                 catch (Exception e)
                 {
