@@ -9,7 +9,7 @@ public class StartTests : GameTest
     {
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
-        Run("send Transicao StartTransition", "key P", "wait 2", "key P", "wait 3");
+        Run("wait 1", "send Transicao StartTransition", "key P", "wait 2", "key P", "wait 3");
 
         Assert.Equal("Fase 1", SceneManager.GetActiveScene().name);
         Assert.Equal((Vector2)GameObject.Find("[Spring]_SpawnPoint").transform.position, (Vector2)Player.transform.position);
