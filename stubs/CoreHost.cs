@@ -58,8 +58,6 @@ namespace UnityEngine
         /// <summary>The texture the last Cursor.SetCursor chose.</summary>
         public static Texture2D CurrentCursor { get; internal set; }
 
-        public static string ActiveSceneName => activeScene.name;
-
         static partial void ResetPackages();
 
         /// <summary>Forgets every object, scene builder, resource, layer and setting: a fresh engine.</summary>
@@ -150,8 +148,8 @@ namespace UnityEngine
             Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
             bool trigger = (ca != null && ca.isTrigger) || (cb != null && cb.isTrigger);
             string message = (trigger ? "OnTrigger" : "OnCollision") + (enter ? "Enter2D" : "Exit2D");
-            Deliver(a, message, trigger ? cb : new Collision2D(b, cb));
-            Deliver(b, message, trigger ? ca : new Collision2D(a, ca));
+            Deliver(a, message, trigger ? cb : new Collision2D(b));
+            Deliver(b, message, trigger ? ca : new Collision2D(a));
         }
 
         /// <summary>To the collider's object and, as in Unity, to its rigidbody's object above it.</summary>

@@ -59,7 +59,6 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
@@ -74,8 +73,6 @@ namespace UnityEngine
                 return m > 1e-5f ? this / m : zero;
             }
         }
-
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -145,7 +142,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
         public static Color red => new Color(1f, 0f, 0f);
         public static Color blue => new Color(0f, 0f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f);
@@ -184,7 +180,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Log10(float f) => (float)Math.Log10(f);
@@ -210,8 +205,6 @@ namespace UnityEngine
         static System.Random source = new System.Random(1);
 
         internal static void Reset() { source = new System.Random(1); }
-
-        public static void InitState(int seed) { source = new System.Random(seed); }
 
         /// <summary>0 to 1, both included.</summary>
         public static float value => (float)source.Next(0, (1 << 24) + 1) / (1 << 24);

@@ -35,20 +35,15 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; }
-        public Collider2D collider { get; }
         public Transform transform => gameObject.transform;
 
-        internal Collision2D(GameObject other, Collider2D collider)
-        {
-            gameObject = other;
-            this.collider = collider;
-        }
+        internal Collision2D(GameObject other) { gameObject = other; }
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezeRotation = 4 }
 
     public class Rigidbody2D : Component
     {
@@ -65,10 +60,8 @@ namespace UnityEngine
 
         public void MovePosition(Vector2 position) => this.position = position;
 
-        public void AddForce(Vector2 force, ForceMode2D mode)
-        {
-            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
-        }
+        /// <summary>An impulse on a body of mass 1 adds to the velocity.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
     }
 
     public static class Physics2D

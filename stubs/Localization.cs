@@ -10,16 +10,14 @@ using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    /// <summary>A finished operation. As a yielded IEnumerator it ends at once (MoveNext is !IsDone).</summary>
+    /// <summary>A finished operation: as a yielded IEnumerator it ends at once.</summary>
     public class AsyncOperationHandle<T> : IEnumerator
     {
         internal AsyncOperationHandle(T result)
         {
             Result = result;
-            IsDone = true;
         }
 
-        public bool IsDone { get; }
         public T Result { get; }
 
         /// <summary>The handle is done, so a handler runs as soon as it is added.</summary>
@@ -29,7 +27,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             remove { }
         }
 
-        public bool MoveNext() => !IsDone;
+        public bool MoveNext() => false;
         object IEnumerator.Current => null;
         void IEnumerator.Reset() { }
     }

@@ -51,22 +51,17 @@ namespace UnityEngine.UI
 {
     public class Slider : MonoBehaviour
     {
-        [SerializeField] float min = 0f;
-        [SerializeField] float max = 1f;
         [SerializeField] float current = 0f;
 
         public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
 
-        public float minValue { get => min; set { min = value; this.value = current; } }
-        public float maxValue { get => max; set { max = value; this.value = current; } }
-
-        /// <summary>Clamped to minValue..maxValue; onValueChanged fires when it changes.</summary>
+        /// <summary>Clamped to 0..1; onValueChanged fires when it changes.</summary>
         public float value
         {
             get => current;
             set
             {
-                float clamped = value < min ? min : value > max ? max : value;
+                float clamped = Mathf.Clamp01(value);
                 if (clamped.Equals(current)) return;
                 current = clamped;
                 onValueChanged.Invoke(current);
