@@ -217,14 +217,20 @@ public static partial class Game
         Bind(ui.actions.AddActionMap("UI"), "Pause", player.GetComponent<PlayerMovement>().OnPausePressed);
     }
 
+    static GameObject MainCamera()
+    {
+        GameObject camera = Make("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        return camera;
+    }
+
     // ---------- Menu ----------
 
     static void BuildMenu()
     {
         Make<DialogueLocalizationManager>("DialogueLocalizationManager");
-        GameObject camera = Make("Main Camera", null, 0f, 0f);
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        GameObject camera = MainCamera();
         MenuCameraController cameraController = camera.AddComponent<MenuCameraController>();
         cameraController.rightTarget = Make("RightTarget", null, 8f, 0f).transform;
 
@@ -293,9 +299,7 @@ public static partial class Game
 
     static void BuildIntro()
     {
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        MainCamera();
 
         IntroTransicaoCena intro = Make<IntroTransicaoCena>("IntroTransicao");
         intro.videoPlayer = Make<VideoPlayer>("IntroVideo", intro.transform);
@@ -322,9 +326,7 @@ public static partial class Game
     static GameObject Level(float groundWidth)
     {
         BuildPersistent();
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        GameObject camera = MainCamera();
         GameObject ground = Make("Ground", null, 0f, -1.5f);
         ground.layer = Layer("Ground");
         Box(ground, groundWidth, 1f);
