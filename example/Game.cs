@@ -230,6 +230,7 @@ public static partial class Game
         Entity entity = go.AddComponent<Entity>();
         entity.entityData = new EntityData { maxHealth = 30f, attackDamage = 1f, attackRadius = 0.5f, whatIsPlayer = Mask("Player") };
         entity.attackCheck = Make("AttackCheck", go.transform, -0.8f, 0f).transform;
+        go.AddComponent<EnemyDamage>();
         EnemyDropper dropper = go.AddComponent<EnemyDropper>();
         DropTable table = ScriptableObject.CreateInstance<DropTable>();
         table.entries.Add(new DropEntry { item = crystals[CrystalType.Green], dropChancePercent = 100f, minAmount = 1, maxAmount = 1 });

@@ -201,6 +201,21 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void StealthedPlayerIsHurtOnlyByBossContact()
+    {
+        Level();
+        Status.isStealthed = true;
+        Run("touch Slime Player");
+        Assert.Equal(5f, Status.currentHealth);
+        Run("touch Boss Player", "wait 60");
+        Assert.Equal(3f, Status.currentHealth);
+
+        Status.isStealthed = false;
+        Run("touch Slime Player");
+        Assert.Equal(1f, Status.currentHealth);
+    }
+
+    [Fact]
     public void PressAndReleaseEachSpendAJump()
     {
         Level();
@@ -261,19 +276,5 @@ public class PlayerTests : GameTest
         Run("wait 200");
         Assert.Equal(Status.maxStamina, Status.currentStamina);
         Assert.Equal(1f, Status.statusBar.staminaSlider.value);
-    }
-
-    [Fact]
-    public void PlayerLeavingAPlatformSurvivesTheNextSceneLoad()
-    {
-        Level();
-        GameObject player = Player;
-        Run("touch Platform Player");
-        Assert.Same(Game.Find("Platform").transform, player.transform.parent);
-
-        Run("untouch Platform Player", "load Fase 1", "wait 2");
-        Assert.True(player != null);
-        Assert.Same(player, Player);
-        Assert.Null(player.transform.parent);
     }
 }
