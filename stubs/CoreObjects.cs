@@ -70,8 +70,6 @@ namespace UnityEngine
         int layerIndex;
         string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -85,7 +83,6 @@ namespace UnityEngine
         public bool activeInHierarchy => active && !isAsset && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public int layer { get => layerIndex; set => layerIndex = value; }
         public string tag { get => tagName; set => tagName = value; }
-        public GameObject gameObject => this;
         public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.sceneData);
 
         public bool CompareTag(string tag) => tagName == tag;
@@ -154,9 +151,7 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-
-        public void SendMessage(string methodName, object value)
+        public void SendMessage(string methodName, object value = null)
         {
             if (!activeInHierarchy) return;
             foreach (Component c in components.ToList())
