@@ -54,8 +54,6 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            if (typeof(GameObject).IsAssignableFrom(typeof(T)))
-                return EngineHost.Live().Where(g => g.activeInHierarchy).Cast<T>().ToArray();
             return EngineHost.Live().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().ToArray();
         }
@@ -272,7 +270,7 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -280,8 +278,6 @@ namespace UnityEngine
                 return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
             }
         }
-
-        internal Vector3 worldScale => lossyScale;
 
         Vector3 TransformPoint(Vector3 p)
         {

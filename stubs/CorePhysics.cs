@@ -25,7 +25,7 @@ namespace UnityEngine
 
         internal (Vector2 min, Vector2 max) Box()
         {
-            Vector3 scale = transform.worldScale;
+            Vector3 scale = transform.lossyScale;
             Vector2 center = (Vector2)transform.position + new Vector2(offset.x * scale.x, offset.y * scale.y);
             Vector2 half = new Vector2(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y)) / 2f;
             return (center - half, center + half);
