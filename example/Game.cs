@@ -76,6 +76,7 @@ public static partial class Game
             new[] { "Dialogues", "boss_1", "Você não passará!", "You shall not pass!" },
             new[] { "Dialogues", "player_2", "Veremos.", "We will see." },
             new[] { "Dialogues", "boss_final", "Você venceu...", "You won..." },
+            new[] { "Dialogues", "player_final", "Acabou.", "It is over." },
         };
         foreach (string[] row in rows)
         {
@@ -240,10 +241,10 @@ public static partial class Game
         return go;
     }
 
-    /// <summary>Finds an active object by name for the commands.</summary>
+    /// <summary>Finds an active object by name for the commands; _ may stand for a space.</summary>
     public static GameObject Find(string name)
     {
-        return GameObject.Find(name) ?? throw new ArgumentException("No active object named " + name);
+        return GameObject.Find(name) ?? GameObject.Find(name.Replace('_', ' ')) ?? throw new ArgumentException("No active object named " + name);
     }
 
     /// <summary>The current player's action, or the pause menu's while the player's map is off.</summary>

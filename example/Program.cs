@@ -24,6 +24,7 @@ public static class Program
                 Console.WriteLine(e.Message);
             }
         }
+        Application.Quit();
     }
 
     /// <summary>Runs one command; see the README for the list.</summary>

@@ -422,7 +422,7 @@ public static partial class Game
         trigger.cutsceneID = cutsceneID;
         trigger.isBossDialogue = true;
         trigger.dialogue = new Dialogue { lines = new[] { Line("Boss", "guardian", "boss_1", boss.transform), Line("Player", "guardian", "player_2", null) } };
-        trigger.finalDialogue = new Dialogue { lines = new[] { Line("Boss", "guardian", "boss_final", boss.transform) } };
+        trigger.finalDialogue = new Dialogue { lines = new[] { Line("Boss", "guardian", "boss_final", boss.transform), Line("Player", "guardian", "player_final", null) } };
         status.dialogueTrigger = trigger;
         return status;
     }

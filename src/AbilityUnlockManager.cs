@@ -21,11 +21,6 @@ public class AbilityUnlockManager : MonoBehaviour
 
         Instance = this;
         DontDestroyOnLoad(gameObject);
-
-        // Runs on every startup and clears both the list and the saved key, so unlocks do not
-        // survive a restart.
-        ResetAbilities(); // <- Adiciona esta linha só pra testes
-
     }
 
     public void UnlockAbility(string abilityID)

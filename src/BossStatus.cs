@@ -98,6 +98,7 @@ public class BossStatus : MonoBehaviour, IDamageable
         currentHealth = maxHealth;
         dead = false;
         bossActive = false;
+        isEnraged = false;
 
         cutsceneManager.DeactivatearenaBarrier();
 
@@ -130,8 +131,8 @@ public class BossStatus : MonoBehaviour, IDamageable
 
         bossHealthBar.UpdateHealthBar(currentHealth, maxHealth);
 
-        // With rageRange 0.5 and maxHealth 5, the boss becomes enraged at 2.5 health or less; it
-        // never leaves rage.
+        // With rageRange 0.5 and maxHealth 5, the boss becomes enraged at 2.5 health or less; only
+        // ResetBoss ends the rage.
         if (currentHealth / maxHealth <= rageRange)
         {
             isEnraged = true;
@@ -207,8 +208,6 @@ public class BossStatus : MonoBehaviour, IDamageable
 
         if (cutsceneManager != null)
             cutsceneManager.DeactivatearenaBarrier();
-
-        dialogueTrigger.npcDialogueManager.EndDialogue();
 
         yield return new WaitForSeconds(2f);
     }

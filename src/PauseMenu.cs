@@ -116,6 +116,7 @@ public class PauseMenu : MonoBehaviour
         // Runs in the same frame, before the load finishes, so the menu never opens with time
         // frozen.
         Time.timeScale = 1f;
+        GameIsPaused = false;
 
         // Desativar a barra de status do jogador
         playerStatsUI.SetActive(false);

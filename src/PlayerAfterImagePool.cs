@@ -15,7 +15,9 @@ public class PlayerAfterImagePool : MonoBehaviour
 
     private void Awake()
     {
-        Instance = this;
+        // A pool that comes with a later scene's GameManager copy goes with it, so the live one stays.
+        if (Instance == null)
+            Instance = this;
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ public class PlayerCrystalController : MonoBehaviour
         {
             crystalCounts[(int)crystal.crystalType]++;
             playerSound.PlaySound(playerSound.collectCrystalSound);
-            // Crystal.OnDestroy tira o drop do DropManager
+            // O DropManager pula o drop destruído ao limpar
             Destroy(crystal.gameObject);
         }
     }

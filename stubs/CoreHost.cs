@@ -468,7 +468,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void Quit() => EngineHost.QuitRequested = true;
+        /// <summary>Writes PlayerPrefs, as Unity does at quitting, and ends the host's loop.</summary>
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            EngineHost.QuitRequested = true;
+        }
     }
 
     public static class Debug

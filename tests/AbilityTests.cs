@@ -230,9 +230,11 @@ public class AbilityTests : GameTest
         manager.UnlockAbility("Winter2");
         Assert.Equal("Winter1,Winter2", PlayerPrefs.GetString("UnlockedAbilities"));
 
-        manager.unlockedAbilities.Clear();
-        manager.LoadAbilities();
+        Game.Boot(); // a restart, with the same PlayerPrefs file
+        Level();
+        manager = AbilityUnlockManager.Instance;
         Assert.Equal(new[] { "Winter1", "Winter2" }, manager.unlockedAbilities);
+        Assert.True(Get<AbilityWheel>("Player").abilityIcons[6].enabled);
 
         PlayerPrefs.SetString("UnlockedAbilities", "");
         manager.LoadAbilities();

@@ -73,6 +73,7 @@ public class EnemyTests : GameTest
         Assert.Equal(100f, boss.currentHealth);
         Assert.Equal(40f, boss.transform.position.x);
         Assert.False(boss.bossActive);
+        Assert.False(boss.isEnraged);
         Assert.Null(GameObject.Find("ArenaBarrier"));
         Assert.Equal(0f, Get<CanvasGroup>("BossHealthBar").alpha);
     }
@@ -93,6 +94,11 @@ public class EnemyTests : GameTest
         Run("wait 80");
         for (int i = 0; i < 100 && speaker.npcDialogueText.text != "Você venceu..."; i++) Run("wait 1");
         Assert.Equal("Você venceu...", speaker.npcDialogueText.text);
+        Run("press Submit");
+        PlayerDialogue player = Get<PlayerDialogue>("Player");
+        for (int i = 0; i < 100 && player.dialogueText.text != "Acabou."; i++) Run("wait 1");
+        Assert.True(player.dialogueBox.activeSelf);
+        Assert.True(Get<Animator>("Canvas_Cutscene").GetBool("ActivateBoss"));
         Assert.Null(GameObject.Find("ArenaBarrier"));
 
         Run("send Player Die", "wait 60");

@@ -40,6 +40,7 @@ public class PlayerTests : GameTest
     public void Dash()
     {
         Level();
+        Level("Fase 5"); // its GameManager copy and pool go, the live pool stays
         Run("press Dash");
         Assert.Equal(Status.maxStamina - Movement.dashStaminaCost, Status.currentStamina);
         Assert.Equal(new Vector2(Movement.dashSpeed, 0f), Body.velocity);

@@ -146,6 +146,7 @@ public class SceneTests : GameTest
         Run("send Pause_Menu_Canvas LoadMenu");
         Assert.Equal("Menu", Scene);
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(PauseMenu.GameIsPaused);
         Assert.True(playerActions.FindActionMap("Player").enabled);
         Assert.False(PauseMenu.Instance);
     }
