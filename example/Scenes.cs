@@ -209,6 +209,7 @@ public static partial class Game
         pause.volumeSettingsWindow = Hidden("VolumeSettings", pause.pauseMenuUI.transform);
         pause.languageSelectionWindow = Hidden("LanguageSelection", pause.pauseMenuUI.transform);
         pause.languageSelectionWindow.AddComponent<LanguageSelector>();
+        pause.firstLanguageButton = Make("PortugueseButton", pause.languageSelectionWindow.transform);
         pause.pauseMenuUI.SetActive(false);
         Make<EventSystem>("EventSystem", canvas.transform);
 

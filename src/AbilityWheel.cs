@@ -39,9 +39,9 @@ public class AbilityWheel : MonoBehaviour
     {
         rightStickInput = context.ReadValue<Vector2>();
 
-        // A threshold of 0.5 ignores small stick drift. Below it, the current selection stays as
-        // it is.
-        if (rightStickInput.magnitude > 0.5f) // Evita interferência de stick morto
+        // A threshold of 0.5 ignores small stick drift. Below it, or with the wheel closed, the
+        // current selection stays as it is.
+        if (rightStickInput.magnitude > 0.5f && isWheelOpen) // Evita interferência de stick morto
         {
             float angle = Mathf.Atan2(rightStickInput.y, rightStickInput.x) * Mathf.Rad2Deg;
             int selectedIndex = GetAbilityIndexFromAngle(angle);
@@ -51,9 +51,8 @@ public class AbilityWheel : MonoBehaviour
 
     public void OnOpenWheel(InputAction.CallbackContext context)
     {
-        // While dead or locked, both the open and the release events are ignored. That is why
-        // Update also closes the wheel on death.
-        if (playerStatus.dead || playerMovement.lockedByCutscene || playerMovement.lockedByTutorial) return;
+        // While dead or locked, the open event is ignored; the release still closes an open wheel.
+        if ((playerStatus.dead || playerMovement.lockedByCutscene || playerMovement.lockedByTutorial) && !context.canceled) return;
 
         if (context.started) // Abre enquanto o botão está pressionado
         {

@@ -20,8 +20,11 @@ public class BossAIController : MonoBehaviour
     private void Start()
     {
         player = GameObject.FindWithTag("Player");
-        // FindWithTag returns null when no Player exists yet, and then this line throws.
-        playerTransform = player.transform;
+        // The Player may spawn later; WaitForPlayer then picks it up.
+        if (player != null)
+            playerTransform = player.transform;
+        else
+            StartCoroutine(WaitForPlayer());
     }
 
     System.Collections.IEnumerator WaitForPlayer()

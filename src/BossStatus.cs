@@ -15,6 +15,7 @@ public class BossStatus : MonoBehaviour, IDamageable
     
     private Vector3 initialPosition;
     private Quaternion initialRotation;
+    private int initialLayer;
     public BossHealthBar bossHealthBar;
     public BossAIController aiController;
     public CutsceneManager cutsceneManager;
@@ -30,6 +31,7 @@ public class BossStatus : MonoBehaviour, IDamageable
         anim = GetComponent<Animator>();
         initialPosition = transform.position;
         initialRotation = transform.rotation;
+        initialLayer = gameObject.layer;
         currentHealth = maxHealth;
     }
 
@@ -99,6 +101,7 @@ public class BossStatus : MonoBehaviour, IDamageable
         dead = false;
         bossActive = false;
         isEnraged = false;
+        gameObject.layer = initialLayer;
 
         cutsceneManager.DeactivatearenaBarrier();
 
@@ -193,7 +196,8 @@ public class BossStatus : MonoBehaviour, IDamageable
     {
         dead = true;
         anim.SetTrigger("Defeated");
-        bossDefeatedGO.SetActive(true);
+        if (bossDefeatedGO != null)
+            bossDefeatedGO.SetActive(true);
 
         if (cutsceneManager != null && !cutsceneManager.playerStatus.dead)
             cutsceneManager.StartCutscene();
@@ -203,8 +207,8 @@ public class BossStatus : MonoBehaviour, IDamageable
         if (dialogueTrigger != null && !cutsceneManager.playerStatus.dead)
             dialogueTrigger.TriggerFinalDialogue();
 
-        // Blocks until the dialogue finishes; a null dialogueTrigger throws here.
-        yield return new WaitUntil(() => dialogueTrigger.DialogueFinished());
+        // Blocks until the dialogue finishes; without a dialogueTrigger there is none to wait for.
+        yield return new WaitUntil(() => dialogueTrigger == null || dialogueTrigger.DialogueFinished());
 
         if (cutsceneManager != null)
             cutsceneManager.DeactivatearenaBarrier();

@@ -79,7 +79,7 @@ public class Boss_Walk : StateMachineBehaviour
         }
 
         // Ou ataque ranged
-        if (distance <= rangedAttackRange && -facingDirection == playerDirection)
+        else if (distance <= rangedAttackRange && -facingDirection == playerDirection)
         {
             animator.SetTrigger("RangedAttack");
         }

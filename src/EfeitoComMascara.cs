@@ -6,13 +6,18 @@ using UnityEngine.UI;
 /// </summary>
 public class EfeitoComMascara : Image
 {
+    private Material mat;
+
     public override Material materialForRendering
     {
         get
         {
-            // Copied, so the change does not touch the shared material.
-            Material mat = new Material(base.materialForRendering);
-            mat.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            // Copied once, so the change does not touch the shared material.
+            if (mat == null)
+            {
+                mat = new Material(base.materialForRendering);
+                mat.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            }
             return mat;
         }
     }

@@ -62,7 +62,7 @@ public class IceStalactite : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        if (isBreaking) return;
+        if (isBreaking || rb.gravityScale == 0f) return; // still hanging
 
         if (collision.gameObject.CompareTag("Player"))
         {

@@ -18,6 +18,7 @@ public class NPCDialogueManager : MonoBehaviour
 
     private Queue<DialogueLine> lines;
     private Coroutine typingCoroutine;
+    private Coroutine dialogueCoroutine;
     private GameObject player;
 
     private NPCAbilityGiver npcAbilityGiver;
@@ -138,7 +139,11 @@ public class NPCDialogueManager : MonoBehaviour
         if (typingCoroutine != null)
             StopCoroutine(typingCoroutine);
 
-        StartCoroutine(ShowDialogue(line, isPlayer));
+        // A line still waiting for its localized text is dropped too.
+        if (dialogueCoroutine != null)
+            StopCoroutine(dialogueCoroutine);
+
+        dialogueCoroutine = StartCoroutine(ShowDialogue(line, isPlayer));
     }
 
     private void PositionBubbleAboveSpeaker(Transform speaker)

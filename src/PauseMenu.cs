@@ -20,6 +20,7 @@ public class PauseMenu : MonoBehaviour
     public GameObject InitialPanel;
     public GameObject volumeSettingsWindow;
     public GameObject languageSelectionWindow;
+    public GameObject firstLanguageButton;   // Primeiro botão a ser selecionado na janela de idiomas
 
     private GameObject player;
     private PlayerInput playerInput;
@@ -91,13 +92,14 @@ public class PauseMenu : MonoBehaviour
     {
         InitialPanel.SetActive(false);
         languageSelectionWindow.SetActive(true);
-        EventSystem.current.SetSelectedGameObject(firstSelectedButton);
+        EventSystem.current.SetSelectedGameObject(firstLanguageButton);
     }
 
     public void CloseLanguageSettings()
     {
         languageSelectionWindow.SetActive(false);
         InitialPanel.SetActive(true);
+        EventSystem.current.SetSelectedGameObject(firstSelectedButton);
     }
 
     /// <summary>

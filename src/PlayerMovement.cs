@@ -205,12 +205,13 @@ public class PlayerMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Handles both normal and wall jumps from one input; a jump is spent on press and again on
-    /// release.
+    /// Handles both normal and wall jumps from one input; a jump is spent on press only.
     /// </summary>
     public void Jump(UnityEngine.InputSystem.InputAction.CallbackContext context)
     {
-        if (jumpsRemaining > 0 && canJump && !playerStatus.dead)
+        // A press within the wall jump's grace time is a wall jump, not also a normal jump.
+        bool wallJump = context.performed && wallJumpTimer > 0;
+        if (jumpsRemaining > 0 && canJump && !playerStatus.dead && !wallJump)
         {
             if (context.performed)
             {
@@ -221,15 +222,12 @@ public class PlayerMovement : MonoBehaviour
             }
             else if (context.canceled)
             {
-                // Releasing early halves upward speed for a shorter hop and also consumes a jump,
-                // so with maxJumps 2 a tap-and-release uses both.
+                // Releasing early halves upward speed for a shorter hop.
                 rb.velocity = new Vector2(rb.velocity.x, rb.velocity.y * 0.5f);
-                jumpsRemaining--;
             }
         }
-        // Wall jump needs the grace timer still running and an active wall slide, checked after
-        // the normal jump in the same call.
-        if (context.performed && wallJumpTimer > 0 && isWallSliding)
+        // Wall jump needs the grace timer still running: while sliding or shortly after leaving.
+        if (wallJump)
         {
             playerSound.PlaySound(playerSound.jumpSound);
             anim.SetTrigger("Jump");
@@ -278,9 +276,10 @@ public class PlayerMovement : MonoBehaviour
 
     public void Shoot(UnityEngine.InputSystem.InputAction.CallbackContext context)
     {
-        if (!context.performed) return;
+        if (!context.performed || !canCastSpell) return;
         GameObject hurricaneInstance;
         hurricaneInstance = Instantiate(hurricanePrefab, hurricanePoint.position, hurricanePoint.rotation);
+        hurricaneInstance.GetComponent<LeafHurricane>().Initialize();
     }
 
     private void ProcessGravity()
@@ -344,9 +343,10 @@ public class PlayerMovement : MonoBehaviour
     public void Dash(UnityEngine.InputSystem.InputAction.CallbackContext context)
     {
         if (!context.performed) return;
-        if (isWallJumping || combatController.isAttacking || isWallSliding || combatController.isAirAttacking) return;
-        // Dash needs stamina of at least the full cost, e.g. 50 of 100 stamina, and dash enabled.
-        if (playerStatus.currentStamina >= dashStaminaCost && canDash)
+        if (isDashing || isWallJumping || combatController.isAttacking || isWallSliding || combatController.isAirAttacking) return;
+        // Dash needs stamina of at least the full cost, e.g. 50 of 100 stamina, dash enabled and
+        // dashCoolDown passed since the last dash.
+        if (playerStatus.currentStamina >= dashStaminaCost && canDash && Time.time >= lastDash + dashCoolDown)
         {
             AttemptToDash();
         }

@@ -160,7 +160,7 @@ public class PlayerStatus : MonoBehaviour
 
     public void RestoreHealth(float amount)
     {
-        currentHealth += amount;
+        currentHealth = Mathf.Clamp(currentHealth + amount, 0, maxHealth);
         statusBar.UpdateHealthBar(currentHealth, maxHealth);
     }
 

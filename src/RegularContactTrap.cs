@@ -21,6 +21,7 @@ public class RegularContactTrap : MonoBehaviour
         if (collision.CompareTag("Player"))
         {
             playerInside = true;
+            StopAllCoroutines(); // a damage loop from an earlier entry does not run beside the new one
 
             if (playerStatus != null && !playerStatus.isStealthed)
             {

@@ -55,6 +55,7 @@ public class TutorialWindow : MonoBehaviour
         else
         {
             Debug.LogWarning("[TutorialWindow] Player não encontrado no Start. Tentando novamente no próximo frame.");
+            StartCoroutine(WaitForPlayer());
         }
 
         playerStatsCanvas = GameObject.FindGameObjectWithTag("PlayerUIElements");
@@ -66,7 +67,7 @@ public class TutorialWindow : MonoBehaviour
 
     /// <summary>
     /// Waits a frame at a time until PlayerManager has a player, then wires up the same references
-    /// as Start; nothing shown starts it.
+    /// as Start; Start runs it when no player is found.
     /// </summary>
     IEnumerator WaitForPlayer()
     {
@@ -196,8 +197,11 @@ public class TutorialWindow : MonoBehaviour
         if (playerMovement != null)
         {
             playerMovement.lockedByTutorial = false;
-            // Only attack is re-enabled here; move, dash, jump, flip and spell stay as
-            // LockPlayerActions left them, apart from the cleared lockedByTutorial flag.
+            playerMovement.EnableMove();
+            playerMovement.EnableDash();
+            playerMovement.EnableFlip();
+            playerMovement.EnableJump();
+            playerMovement.EnableSpellCast();
             playerMovement.EnableAttack();
         }
 

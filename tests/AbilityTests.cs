@@ -85,6 +85,11 @@ public class AbilityTests : GameTest
         Assert.Equal(5f, movement.moveSpeed);
         Assert.False(spells.hasteEffect.activeSelf);
         Assert.Equal(Status.maxMana, Status.currentMana);
+
+        AbilityUnlockManager.Instance.UnlockAbility("Spring1");
+        Run("press OpenWheel", "key Alpha1", "release OpenWheel", "press CastAbility", "send Player OnBuffSpellFrame");
+        Assert.Equal(1f, Status.currentMana);
+        Assert.Equal(Status.maxHealth, Status.currentHealth); // a heal at full health stays full
     }
 
     [Fact]
@@ -181,6 +186,8 @@ public class AbilityTests : GameTest
 
         Run("wait 150");
         Assert.Null(GameObject.Find("LeafHurricane(Clone)"));
+        Run("press Shoot");
+        Assert.Equal(new Vector2(-8f, 0f), Game.Find("LeafHurricane(Clone)").GetComponent<Rigidbody2D>().velocity);
     }
 
     [Fact]

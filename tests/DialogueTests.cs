@@ -75,5 +75,17 @@ public class DialogueTests : GameTest
         Assert.False(window.window.activeSelf);
         Assert.True(window.IsClosed);
         Assert.False(movement.lockedByTutorial);
+        Run("press Move 1 0");
+        Assert.Equal(movement.moveSpeed, Player.GetComponent<Rigidbody2D>().velocity.x);
+
+        // a window that starts before the player is active waits for it
+        Player.SetActive(false);
+        TutorialWindow late = Object.Instantiate(window.gameObject).GetComponent<TutorialWindow>();
+        Run("wait 1");
+        Player.SetActive(true);
+        AbilityTutorialEntry entry = database.GetTutorial("Spring1");
+        late.ShowTutorial(entry.localizedTitle, entry.localizedDescription, entry.tutorialClip);
+        Run("wait 160", "press CloseTutorial");
+        Assert.True(late.IsClosed);
     }
 }

@@ -76,6 +76,15 @@ public class EnemyTests : GameTest
         Assert.False(boss.isEnraged);
         Assert.Null(GameObject.Find("ArenaBarrier"));
         Assert.Equal(0f, Get<CanvasGroup>("BossHealthBar").alpha);
+
+        // both fall in the same exchange: the boss lives on and is hittable again after the respawn
+        Run("send Canvas_Cutscene ActivateBoss");
+        Status.TakeDamage(99f, Vector2.zero);
+        boss.TakeDamage(new AttackDetails { damageAmount = 100f });
+        Run("wait 10");
+        Assert.False(boss.dead);
+        Run("send Player Die", "wait 60");
+        Assert.Equal(LayerMask.NameToLayer("Enemy"), boss.gameObject.layer);
     }
 
     [Fact]
@@ -104,6 +113,16 @@ public class EnemyTests : GameTest
         Run("send Player Die", "wait 60");
         Assert.True(boss.dead);
         Assert.True(boss.currentHealth <= 0f);
+
+        Level(); // with no defeat object and no dialogue the barrier still goes down
+        boss = Get<BossStatus>("Boss");
+        boss.bossDefeatedGO = null;
+        boss.dialogueTrigger = null;
+        Run("send Canvas_Cutscene ActivateBoss");
+        Assert.NotNull(GameObject.Find("ArenaBarrier"));
+        boss.TakeDamage(new AttackDetails { damageAmount = 100f });
+        Run("wait 90");
+        Assert.Null(GameObject.Find("ArenaBarrier"));
     }
 
     [Fact]
@@ -133,6 +152,17 @@ public class EnemyTests : GameTest
         }
         Assert.Equal(50, melee + ranged);
         Assert.InRange(melee, 28, 45);
+
+        // a boss that starts before the player waits for it
+        ai.player = null;
+        ai.playerTransform = null;
+        Player.SetActive(false);
+        BossAIController late = Object.Instantiate(ai.gameObject).GetComponent<BossAIController>();
+        Run("wait 1");
+        Player.SetActive(true);
+        Run("wait 1");
+        late.DecideNextAction();
+        Assert.True(late.animator.GetBool("MeleeAttack") || late.animator.GetBool("RangedAttack"));
     }
 
     [Fact]

@@ -57,7 +57,7 @@ public class PlayerTests : GameTest
         Assert.False(image.gameObject.activeSelf);
         Assert.Equal(LayerMask.NameToLayer("Player"), Player.layer);
 
-        Run("press Dash");
+        Run("wait 12", "press Dash");
         Assert.True(image.gameObject.activeSelf);
         Assert.Equal(2, PlayerAfterImagePool.Instance.GetComponentsInChildren<PlayerAfterImage>(true).Length);
         Assert.Equal(0f, Status.currentStamina);
@@ -137,6 +137,11 @@ public class PlayerTests : GameTest
         Run("wait 30");
         Assert.Equal(Vector3.zero, Player.transform.position);
         Assert.Equal(0.56f, Status.statusBar.healthSlider.value, 3);
+
+        // leaving the spikes and coming back within an interval leaves one damage loop
+        Status.invulnerabilityTime = 0.1f;
+        Run("wait 30", "touch Spikes Player", "wait 10", "untouch Spikes Player", "touch Spikes Player", "wait 65");
+        Assert.Equal(54f, Status.currentHealth);
     }
 
     [Fact]
@@ -217,7 +222,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void PressAndReleaseEachSpendAJump()
+    public void ReleaseKeepsTheDoubleJump()
     {
         Level();
         Player.transform.position = new Vector3(0f, 5f, 0f);
@@ -225,6 +230,9 @@ public class PlayerTests : GameTest
         Assert.Equal(Movement.jumpPower / 2f, Body.velocity.y);
         Body.velocity = Vector2.zero;
         Run("press Jump");
+        Assert.Equal(Movement.jumpPower, Body.velocity.y);
+        Body.velocity = Vector2.zero;
+        Run("release Jump", "press Jump");
         Assert.Equal(0f, Body.velocity.y);
 
         Player.transform.position = Vector3.zero;

@@ -86,6 +86,7 @@ public class SceneTests : GameTest
         EfeitoComMascara mask = Get<EfeitoComMascara>("Mascara");
         Assert.Equal((int)UnityEngine.Rendering.CompareFunction.NotEqual, mask.materialForRendering.GetInt("_StencilComp"));
         Assert.NotSame(mask.material, mask.materialForRendering);
+        Assert.Same(mask.materialForRendering, mask.materialForRendering);
         Assert.Equal(0, mask.material.GetInt("_StencilComp"));
     }
 
@@ -130,8 +131,10 @@ public class SceneTests : GameTest
         Run("send Pause_Menu_Canvas CloseVolumeSettings", "send Pause_Menu_Canvas LanguageSettings");
         Assert.NotNull(GameObject.Find("LanguageSelection"));
         Assert.Null(GameObject.Find("VolumeSettings"));
+        Assert.True(EventSystem.current.currentSelectedGameObject.activeInHierarchy);
         Run("send Pause_Menu_Canvas CloseLanguageSettings");
         Assert.NotNull(GameObject.Find("InitialPanel"));
+        Assert.Equal("ResumeButton", EventSystem.current.currentSelectedGameObject.name);
 
         Run("press Pause");
         Assert.False(PauseMenu.GameIsPaused);
