@@ -118,8 +118,8 @@ public class GameManager : MonoBehaviour
         // FindSceneObjects; a missing object throws here.
         if (scene.name == "Fase 1")
         {
-            GameObject spawn002 = GameObject.Find("[Spring]_SpawnPoint");
-            SetSpawnPoint(spawn002.transform);
+            GameObject springSpawnPoint = GameObject.Find("[Spring]_SpawnPoint");
+            SetSpawnPoint(springSpawnPoint.transform);
 
             if (playerStatsUI != null)
             {
