@@ -20,13 +20,13 @@ public class EnemyDropper : MonoBehaviour
         if (dropTable == null) return;
         // Rolling the whole list before spawning anything means a table with no usable entries
         // spawns nothing.
-        List<(LootCrystal, int)> results = RollDrops(dropTable);
+        List<(LootCrystal item, int amount)> results = RollDrops(dropTable);
         SpawnResults(results);
     }
 
-    List<(LootCrystal, int)> RollDrops(DropTable table)
+    List<(LootCrystal item, int amount)> RollDrops(DropTable table)
     {
-        var outList = new List<(LootCrystal, int)>();
+        var outList = new List<(LootCrystal item, int amount)>();
 
         // 1) chance independentes
         foreach (var e in table.entries)
@@ -94,13 +94,13 @@ public class EnemyDropper : MonoBehaviour
         return outList;
     }
 
-    void SpawnResults(List<(LootCrystal, int)> results)
+    void SpawnResults(List<(LootCrystal item, int amount)> results)
     {
         foreach (var r in results)
         {
-            var crystal = r.Item1;
+            var crystal = r.item;
             // An amount of zero or less spawns no pickups for that entry.
-            for (int i = 0; i < r.Item2; i++)
+            for (int i = 0; i < r.amount; i++)
                 SpawnPickup(crystal);
         }
     }
