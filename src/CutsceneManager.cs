@@ -124,7 +124,6 @@ public class CutsceneManager : MonoBehaviour
     /// </summary>
     public void UnlockPlayerActions(bool showHUD = true)
     {
-        string currentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         if (showHUD)
         {
             playerStatsCanvas.SetActive(true); // Reativa a HUD normalmente
