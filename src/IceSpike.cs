@@ -52,12 +52,11 @@ public class IceSpike : MonoBehaviour
 
             // Dá dano
             IDamageable enemy = other.GetComponentInParent<IDamageable>();
-            IFreezable freezableEnemy;
             if (enemy != null)
             {
                 AttackDetails attackDetails = new AttackDetails();
                 attackDetails.damageAmount = damage;
-                attackDetails.position = new Vector2(transform.position.x, transform.position.y);
+                attackDetails.position = transform.position;
 
                 enemy.TakeDamage(attackDetails);
                 
@@ -65,7 +64,7 @@ public class IceSpike : MonoBehaviour
 
             // Damage and freeze are looked up separately, so a target can take damage without
             // freezing or freeze without taking damage.
-            freezableEnemy = other.GetComponentInParent<IFreezable>();
+            IFreezable freezableEnemy = other.GetComponentInParent<IFreezable>();
             if (freezableEnemy != null)
             {
                 freezableEnemy.Freeze(2f);

@@ -277,8 +277,7 @@ public class PlayerMovement : MonoBehaviour
     public void Shoot(UnityEngine.InputSystem.InputAction.CallbackContext context)
     {
         if (!context.performed || !canCastSpell) return;
-        GameObject hurricaneInstance;
-        hurricaneInstance = Instantiate(hurricanePrefab, hurricanePoint.position, hurricanePoint.rotation);
+        GameObject hurricaneInstance = Instantiate(hurricanePrefab, hurricanePoint.position, hurricanePoint.rotation);
         hurricaneInstance.GetComponent<LeafHurricane>().Initialize();
     }
 
