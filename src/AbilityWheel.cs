@@ -99,7 +99,7 @@ public class AbilityWheel : MonoBehaviour
         if (isWheelOpen) // Só deixa selecionar se a roda estiver aberta
         {
             UpdateSelection();
-        };
+        }
 
         // Runs even when the wheel is closed, so the name and cost colour keep following current
         // mana and crystals.
