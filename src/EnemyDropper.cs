@@ -98,10 +98,9 @@ public class EnemyDropper : MonoBehaviour
     {
         foreach (var r in results)
         {
-            var crystal = r.item;
             // An amount of zero or less spawns no pickups for that entry.
             for (int i = 0; i < r.amount; i++)
-                SpawnPickup(crystal);
+                SpawnPickup(r.item);
         }
     }
 

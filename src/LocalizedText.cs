@@ -28,8 +28,7 @@ public class LocalizedText : MonoBehaviour
     {
         if (textComponent != null && DialogueLocalizationManager.Instance != null)
         {
-            string localizedText = DialogueLocalizationManager.Instance.GetLocalizedText(key);
-            textComponent.text = localizedText;
+            textComponent.text = DialogueLocalizationManager.Instance.GetLocalizedText(key);
         }
     }
 }

@@ -182,9 +182,7 @@ public class PlayerStatus : MonoBehaviour
             transform.localScale = localScale;
         }
         // Aplica a força de recuo similar ao de um boss
-        float dirX = hitDir * knockbackSpeed.x;
-        float dirY = knockbackSpeed.y;
-        rb.velocity = new Vector2(dirX, dirY);
+        rb.velocity = new Vector2(hitDir * knockbackSpeed.x, knockbackSpeed.y);
 
         // Espera a duração do recuo
         yield return new WaitForSeconds(knockbackDuration);
